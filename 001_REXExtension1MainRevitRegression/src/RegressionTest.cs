@@ -19,7 +19,6 @@ using Autodesk.Revit.DB.Structure;
 
 using REX.Extension1.Main.Revit.PELVEZAUtilities;
 using REX.Extension1.Main.Revit.PELVEZAUtilities._12d_Model_Elements;
-using REX.Extension1.Main.Revit.RXMVisualisationEXE;
 using System.Windows;
 
 
@@ -1386,7 +1385,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             }
 
             // Surface points not in the expected set are ignored, so extra points never fail.
-            foreach (XYZ p in Tin2013.getPoints(s))
+            foreach (XYZ p in Tin2014.getPoints(s))
             {
                 if (ogPnts.ContainsKey(p))
                     ogPnts.Remove(p);
