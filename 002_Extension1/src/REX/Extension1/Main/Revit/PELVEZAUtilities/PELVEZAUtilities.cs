@@ -392,7 +392,8 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities
                        && loadRevitFamily(doc, FAMILY_PATH + DRAINAGE_CULVERT_SYMBOL_NAME + ".rfa", DRAINAGE_CULVERT_SYMBOL_NAME, out symbols.Culvert, false)
                        && loadRevitFamily(doc, FAMILY_PATH + DRAINAGE_CHANNEL_SYMBOL_NAME + ".rfa", DRAINAGE_CHANNEL_SYMBOL_NAME, out symbols.Channel, false)
                        && loadRevitFamily(doc, FAMILY_PATH + VERTEX_SYMBOL_NAME + ".rfa", VERTEX_SYMBOL_NAME, out symbols.Vertex, false);
-            RoundPipeSymbol = loaded ? roundPipe : RoundPipeSymbol;
+            if (loaded)
+                RoundPipeSymbol = roundPipe;
             return loaded;
         }
 
@@ -447,7 +448,7 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities
                 }
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
