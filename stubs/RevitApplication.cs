@@ -98,11 +98,6 @@ namespace Autodesk.Revit.UI.Selection
     {
         private List<ElementId> ids = new List<ElementId>();
 
-        public ICollection<ElementId> GetElementIds()
-        {
-            return ids.ToList();
-        }
-
         public void SetElementIds(ICollection<ElementId> elementIds)
         {
             ids = elementIds.ToList();

@@ -197,13 +197,10 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<MeshTriangle> triangles;
 
-        internal Mesh(IList<XYZ> vertices, List<MeshTriangle> triangles)
+        internal Mesh(List<MeshTriangle> triangles)
         {
-            Vertices = vertices;
             this.triangles = triangles;
         }
-
-        public IList<XYZ> Vertices { get; private set; }
 
         public int NumTriangles
         {

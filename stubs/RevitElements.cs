@@ -277,11 +277,8 @@ namespace Autodesk.Revit.DB
     {
         internal FamilySymbol(Document doc, Family family) : base(doc)
         {
-            Family = family;
             Name = family.Name;
         }
-
-        public Family Family { get; private set; }
     }
 
     /// <summary>
@@ -345,13 +342,10 @@ namespace Autodesk.Revit.DB.Plumbing
     {
         internal Pipe(Document doc, XYZ start, XYZ end, PipeType type) : base(doc, BuiltInCategory.OST_PipeCurves)
         {
-            PipeType = type;
             Location = new LocationCurve { Curve = Line.CreateBound(start, end) };
             addParameter("Diameter", StorageType.Double, BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
             addParameter("Vertical Justification", StorageType.Integer, BuiltInParameter.RBS_OFFSET_TYPE);
         }
-
-        public PipeType PipeType { get; private set; }
     }
 }
 

@@ -26,7 +26,7 @@ namespace Autodesk.Revit.DB.Architecture
                 Coordinate[] c = triangles.GetGeometryN(i).Coordinates;
                 result.Add(new MeshTriangle(index[c[0]], index[c[1]], index[c[2]]));
             }
-            return new Mesh(points, result);
+            return new Mesh(result);
         }
 
         internal static IList<XYZ> Hull(List<XYZ> points)
