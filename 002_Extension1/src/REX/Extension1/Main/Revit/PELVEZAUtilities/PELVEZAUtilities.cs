@@ -135,10 +135,7 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities
         /// </summary>
         public static int parseXMLFile(Document doc, string fileName, bool importStrings, bool importTins)
         {
-            pitIds = new List<ElementId>();
-            pipeIds = new List<ElementId>();
-            topographySurfaceIds = new List<ElementId>();
-            superVertexIds = new List<ElementId>();
+            forgetImports();
 
             string extension = Path.GetExtension(fileName).ToLower();
             if ((extension != ".xml" && extension != ".12dxml") || !File.Exists(fileName))
@@ -152,7 +149,8 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities
             ns.AddNamespace("ns", xml.DocumentElement.NamespaceURI);
 
             XmlNode linear = xml.SelectSingleNode("//ns:meta_data/ns:units//ns:linear", ns);
-            if (linear == null || !(linear.InnerText.Trim().ToLower() == "metre" || linear.InnerText.Trim().ToLower() == "meter"))
+            string units = linear == null ? null : linear.InnerText.Trim().ToLower();
+            if (units != "metre" && units != "meter")
                 return -5;
 
             XmlNodeList strings = xml.SelectNodes("//ns:string_drainage | //ns:string_super | //ns:string_2d", ns);
@@ -197,10 +195,7 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities
                 catch (InvalidPlacementException)
                 {
                     t.RollBack();
-                    pitIds.Clear();
-                    pipeIds.Clear();
-                    topographySurfaceIds.Clear();
-                    superVertexIds.Clear();
+                    forgetImports();
                     return -6;
                 }
                 t.Commit();
@@ -209,6 +204,14 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities
             if (skippedVertices > 0)
                 PELVEZAMessage(string.Format("{0} vertices were not imported: at most {1} are imported from one file.", skippedVertices, MAX_VERTEX_IMPORT));
             return 1;
+        }
+
+        private static void forgetImports()
+        {
+            pitIds = new List<ElementId>();
+            pipeIds = new List<ElementId>();
+            topographySurfaceIds = new List<ElementId>();
+            superVertexIds = new List<ElementId>();
         }
 
         /// <summary>
@@ -357,6 +360,7 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities
             foreach (XYZ p in points)
             {
                 long cx = (long)Math.Floor(p.X / tolerance), cy = (long)Math.Floor(p.Y / tolerance);
+                Tuple<long, long> key = Tuple.Create(cx, cy);
                 bool close = false;
                 for (long x = cx - 1; x <= cx + 1; x++)
                 {
@@ -371,9 +375,9 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities
                     continue;
 
                 kept.Add(p);
-                if (!cells.ContainsKey(Tuple.Create(cx, cy)))
-                    cells[Tuple.Create(cx, cy)] = new List<XYZ>();
-                cells[Tuple.Create(cx, cy)].Add(p);
+                if (!cells.ContainsKey(key))
+                    cells[key] = new List<XYZ>();
+                cells[key].Add(p);
             }
             return kept;
         }
