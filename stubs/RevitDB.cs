@@ -361,8 +361,8 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>
-    /// Offsets in feet of the project's shared coordinates from its internal origin. The object
-    /// is the location's own, so what is set on it is kept.
+    /// Offsets in feet of the project's shared coordinates from its internal origin. The location
+    /// hands out a copy: what is set on it is kept only once it is set back on the location.
     /// </summary>
     public class ProjectPosition
     {
@@ -373,11 +373,21 @@ namespace Autodesk.Revit.DB
 
     public class ProjectLocation
     {
-        private readonly ProjectPosition position = new ProjectPosition();
+        private ProjectPosition position = new ProjectPosition();
 
         public ProjectPosition get_ProjectPosition(XYZ point)
         {
-            return position;
+            return copy(position);
+        }
+
+        public void set_ProjectPosition(XYZ point, ProjectPosition value)
+        {
+            position = copy(value);
+        }
+
+        private static ProjectPosition copy(ProjectPosition p)
+        {
+            return new ProjectPosition { EastWest = p.EastWest, NorthSouth = p.NorthSouth, Elevation = p.Elevation };
         }
     }
 }

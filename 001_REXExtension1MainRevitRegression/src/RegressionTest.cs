@@ -1137,6 +1137,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             ppos.EastWest = basePoint.X;
             ppos.NorthSouth = basePoint.Y;
             ppos.Elevation = basePoint.Z;
+            pl.set_ProjectPosition(pos, ppos);
             t.Commit();
 
             try
@@ -1155,6 +1156,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             ppos.EastWest = oldx;
             ppos.NorthSouth = oldy;
             ppos.Elevation = oldz;
+            pl.set_ProjectPosition(pos, ppos);
             t.Commit();
 
             assert("testInvalid12dDataDistance()", expectedVal, result);
@@ -1735,6 +1737,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             ppos.EastWest = basePoint.X;
             ppos.NorthSouth = basePoint.Y;
             ppos.Elevation = basePoint.Z;
+            pl.set_ProjectPosition(pos, ppos);
             t.Commit();
 
             try
@@ -1751,6 +1754,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             ppos.EastWest = oldx;
             ppos.NorthSouth = oldy;
             ppos.Elevation = oldz;
+            pl.set_ProjectPosition(pos, ppos);
             t.Commit();
 
             assert("testInvalidVertexDistance()", expectedVal, result);

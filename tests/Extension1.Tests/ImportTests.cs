@@ -87,6 +87,7 @@ namespace Extension1.Tests
                 p.EastWest = position.X;
                 p.NorthSouth = position.Y;
                 p.Elevation = position.Z;
+                doc.ActiveProjectLocation.set_ProjectPosition(XYZ.Zero, p);
                 t.Commit();
             }
 
