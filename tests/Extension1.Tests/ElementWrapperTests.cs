@@ -71,6 +71,15 @@ namespace Extension1.Tests
             // Every triangle of a centred square uses the centre point.
             Assert.All(triangles, tri => Assert.True(tri.contains(4)));
             Assert.Equal(4, triangles.Select(tri => tri.getOtherPoints(4)).SelectMany(o => o).Distinct().Count());
+
+            // The file numbers points from 1, in any order within a triangle.
+            XmlDocument xml = new XmlDocument();
+            XmlNamespaceManager ns = new XmlNamespaceManager(xml.NameTable);
+            ns.AddNamespace("ns", "urn:12d");
+            xml.LoadXml("<tin xmlns=\"urn:12d\"><triangles><t>1 2 5</t><t>5 2 3</t><t>3 4 5</t><t>4 1 5</t></triangles></tin>");
+            Assert.Equal(1, tin.validateMeshTriangles(doc, xml.DocumentElement, ns));
+            xml.LoadXml("<tin xmlns=\"urn:12d\"><triangles><t>1 2 3</t><t>1 3 4</t></triangles></tin>");
+            Assert.Equal(0, tin.validateMeshTriangles(doc, xml.DocumentElement, ns));
         }
 
         [Fact]

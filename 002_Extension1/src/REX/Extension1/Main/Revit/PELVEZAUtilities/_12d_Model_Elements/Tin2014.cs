@@ -48,7 +48,8 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities._12d_Model_Elements
         }
 
         /// <summary>
-        /// Validates the number of distinct triangles
+        /// Validates that every triangle of the mesh is one of the XML's triangles: 1 when all
+        /// are, 0 when one is not, -1 without a mesh
         /// </summary>
         public int validateMeshTriangles(Document doc, XmlNode tinNode, XmlNamespaceManager nsmgr)
         {
@@ -57,7 +58,7 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities._12d_Model_Elements
             XmlNodeList nlTriangles = tinNode.SelectSingleNode("ns:triangles", nsmgr).SelectNodes("ns:t", nsmgr);
             Mesh mesh = PELVEZAUtilities.getMesh(doc, this.surface);
 
-            List<string> xmlTriangles = new List<string>();
+            List<Triangle> xmlTriangles = new List<Triangle>();
 
             //no mesh... hmm.. bad
             if (mesh == null)
@@ -65,15 +66,15 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities._12d_Model_Elements
 
             foreach (XmlNode tri in nlTriangles)
             {
-                xmlTriangles.Add(tri.InnerText);
+                xmlTriangles.Add(new Triangle(tri, true));
             }
 
             for (int i = 0; i < mesh.NumTriangles; i++)
             {
-                MeshTriangle tri = mesh.get_Triangle(i);
+                Triangle tri = new Triangle(mesh.get_Triangle(i));
 
-                string val = tri.get_Index(0) + " " + tri.get_Index(1) + " " + tri.get_Index(2);
-                xmlTriangles.Contains(val);
+                if (!xmlTriangles.Any(t => t.Equals(tri)))
+                    return 0;
             }
 
             return 1;
