@@ -33,9 +33,10 @@ namespace Extension1.Tests
         public void DistanceChecksMoveTheProjectToTheBasePointAndBack()
         {
             Document doc = Host.NewProject();
+            XYZ position = ImportTests.Feet(336000, 6248700, 0);
             ProjectPosition near = doc.ActiveProjectLocation.get_ProjectPosition(XYZ.Zero);
-            near.EastWest = ImportTests.Feet(336000, 0, 0).X;
-            near.NorthSouth = ImportTests.Feet(0, 6248700, 0).Y;
+            near.EastWest = position.X;
+            near.NorthSouth = position.Y;
             using (Transaction t = new Transaction(doc, "Beside the files' points"))
             {
                 t.Start();
