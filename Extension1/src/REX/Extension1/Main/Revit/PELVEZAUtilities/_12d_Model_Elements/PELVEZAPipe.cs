@@ -8,7 +8,6 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.DB.Events;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Plumbing;
 
@@ -111,7 +110,7 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities._12d_Model_Elements
         //get the actual Element
         public override Element Element
         {
-            get{return ((Element)pipe);}
+            get{return pipe;}
         }
 
         //get or set the diameter
@@ -296,7 +295,7 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities._12d_Model_Elements
         //get the actual Element
         public override Element Element
         {
-            get{return ((Element)pipe);}
+            get{return pipe;}
         }
 
         //get or set the diameter

@@ -31,7 +31,7 @@ namespace REX.Extension1.Main.Revit.PELVEZAUtilities._12d_Model_Elements
         }
 
         /// <summary>
-        /// Get elementid for the topograpahy
+        /// Get elementid for the topography
         /// </summary>
         public ElementId Id
         {
