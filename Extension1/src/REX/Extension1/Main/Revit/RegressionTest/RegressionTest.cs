@@ -195,8 +195,9 @@ namespace REX.Extension1.Main.Revit.RegressionTest
 
 
 
-            // The revert restores the base point from before line 126. The next setBasePoint then
-            // records that point again, so each revert undoes exactly one preceding set.
+            // The revert restores the base point from before the 90 degree set. The next
+            // setBasePoint then records that point again, so each revert undoes exactly one
+            // preceding set.
             revertBasePoint();
             setBasePoint(new XYZ(339470, 6249280, 85), 0, true, true);
 
@@ -1272,37 +1273,37 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             }
             // Expected start_z comes from the downstream level and end_z from the upstream level,
             // so the start is assumed to be the downstream end.
-            XYZ s = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(e);
-            XYZ j = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(e);
-            if (!compareDouble(cur["start_x"], s.X, false, pipePrecision, false))
+            XYZ start = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(e);
+            XYZ end = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(e);
+            if (!compareDouble(cur["start_x"], start.X, false, pipePrecision, false))
             {
                 failures++;
-                str += string.Format("{3} {0}: sx should be {1} but is {2} \n", index, cur["start_x"], s.X.ToString(format), type);
+                str += string.Format("{3} {0}: sx should be {1} but is {2} \n", index, cur["start_x"], start.X.ToString(format), type);
             }
-            if (!compareDouble(cur["start_y"], s.Y, false, pipePrecision, false))
+            if (!compareDouble(cur["start_y"], start.Y, false, pipePrecision, false))
             {
                 failures++;
-                str += string.Format("{3} {0}: sy should be {1} but is {2} \n", index, cur["start_y"], s.Y.ToString(format), type);
+                str += string.Format("{3} {0}: sy should be {1} but is {2} \n", index, cur["start_y"], start.Y.ToString(format), type);
             }
-            if (!compareDouble(cur["start_z"], s.Z, false, pipePrecision, false))
+            if (!compareDouble(cur["start_z"], start.Z, false, pipePrecision, false))
             {
                 failures++;
-                str += string.Format("{3} {0}: sz should be {1} but is {2} \n", index, cur["start_z"], s.Z.ToString(format), type);
+                str += string.Format("{3} {0}: sz should be {1} but is {2} \n", index, cur["start_z"], start.Z.ToString(format), type);
             }
-            if (!compareDouble(cur["end_x"], j.X, false, pipePrecision, false))
+            if (!compareDouble(cur["end_x"], end.X, false, pipePrecision, false))
             {
                 failures++;
-                str += string.Format("{3} {0}: ex should be {1} but is {2} \n", index, cur["end_x"], j.X.ToString(format), type);
+                str += string.Format("{3} {0}: ex should be {1} but is {2} \n", index, cur["end_x"], end.X.ToString(format), type);
             }
-            if (!compareDouble(cur["end_y"], j.Y, false, pipePrecision, false))
+            if (!compareDouble(cur["end_y"], end.Y, false, pipePrecision, false))
             {
                 failures++;
-                str += string.Format("{3} {0}: ey should be {1} but is {2} \n", index, cur["end_y"], j.Y.ToString(format), type);
+                str += string.Format("{3} {0}: ey should be {1} but is {2} \n", index, cur["end_y"], end.Y.ToString(format), type);
             }
-            if (!compareDouble(cur["end_z"], j.Z, false, pipePrecision, false))
+            if (!compareDouble(cur["end_z"], end.Z, false, pipePrecision, false))
             {
                 failures++;
-                str += string.Format("{3} {0}: ez should be {1} but is {2} \n", index, cur["end_z"], j.Z.ToString(format), type);
+                str += string.Format("{3} {0}: ez should be {1} but is {2} \n", index, cur["end_z"], end.Z.ToString(format), type);
             }
 
             // On Revit 2013, and for culverts and channels, the element must be a family instance
@@ -1322,7 +1323,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
                 if (p == null)
                 {
                     failures++;
-                    str += string.Format("{0}: Should be Pipe but is incorrect element type({1})\n", index, ((Object)e).GetType());
+                    str += string.Format("{0}: Should be Pipe but is incorrect element type({1})\n", index, e.GetType());
                 }
             }
 
@@ -1375,7 +1376,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             // If more than one point is to close, not all the points would be present in the tin
             string[] cur_pnts = cur["data_3d"].Split('\n');
             // Expected points that are duplicates under the comparer collapse into one key.
-            Dictionary<XYZ, bool> ogPnts = new Dictionary<XYZ, bool>(new XYZElement.XYZEqualityComparer());
+            Dictionary<XYZ, bool> expectedPnts = new Dictionary<XYZ, bool>(new XYZElement.XYZEqualityComparer());
             foreach (string xyzStr in cur_pnts)
             {
                 XYZ currP = toXYZ(xyzStr);
@@ -1383,20 +1384,20 @@ namespace REX.Extension1.Main.Revit.RegressionTest
                 if (currP == null)
                     continue;
 
-                ogPnts[currP] = true;
+                expectedPnts[currP] = true;
             }
 
             // Surface points not in the expected set are ignored, so extra points never fail.
             foreach (XYZ p in Tin2014.getPoints(s))
             {
-                if (ogPnts.ContainsKey(p))
-                    ogPnts.Remove(p);
+                if (expectedPnts.ContainsKey(p))
+                    expectedPnts.Remove(p);
             }
 
-            if (ogPnts.Count > 0)
+            if (expectedPnts.Count > 0)
             {
                 failures++;
-                str += string.Format("Tin {0}: {1} correct vertices not found in Revit Tin\n", index, ogPnts.Count);
+                str += string.Format("Tin {0}: {1} correct vertices not found in Revit Tin\n", index, expectedPnts.Count);
             }
 
             if (str.Length > 0)
@@ -1477,7 +1478,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             int expectedVal = 1;
             int result = PELVEZAUtilities.PELVEZAUtilities.parseXMLFile(doc, TEST_ROTATED_SUPER_PIPE_FILE, true, true); 
             // Checks pipes from index 11 in getPipeIds order, under a 90 degree rotation matching
-            // the expected entries built after line 126.
+            // the expected entries added under the 90 degree base point.
             int index = 11;
             List<ElementId> pipeIds = PELVEZAUtilities.PELVEZAUtilities.getPipeIds();
             foreach (ElementId pId in pipeIds)
@@ -1700,7 +1701,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
             int expectedVertices = 70;
             // The import limit is set to 70 for this file, so exactly 70 vertices are expected.
             // The old limit is restored afterwards.
-            int perviousValidVertices = PELVEZAUtilities.PELVEZAUtilities.MAX_VERTEX_IMPORT;
+            int previousMaxVertexImport = PELVEZAUtilities.PELVEZAUtilities.MAX_VERTEX_IMPORT;
             PELVEZAUtilities.PELVEZAUtilities.MAX_VERTEX_IMPORT = expectedVertices;
             int result = PELVEZAUtilities.PELVEZAUtilities.parseXMLFile(doc, TEST_SUPER_MAX_VERTICES_FILE, true, true); 
             List<ElementId> vertIds = PELVEZAUtilities.PELVEZAUtilities.getSuperVertexIds();
@@ -1710,7 +1711,7 @@ namespace REX.Extension1.Main.Revit.RegressionTest
                 result++;
             }
             
-            PELVEZAUtilities.PELVEZAUtilities.MAX_VERTEX_IMPORT = perviousValidVertices;
+            PELVEZAUtilities.PELVEZAUtilities.MAX_VERTEX_IMPORT = previousMaxVertexImport;
             assert("testImportMaxVerticesString()", expectedVal, result);
             revertBasePoint();
             return 1;
@@ -1874,11 +1875,11 @@ namespace REX.Extension1.Main.Revit.RegressionTest
                 }
 			
                 result += checkRoundPipeValues(pipeElem, index);
-                XYZ s = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(pipeElem);
-                XYZ j = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(pipeElem);
+                XYZ start = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(pipeElem);
+                XYZ end = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(pipeElem);
                 Parameter diameter = pipeElem.get_Parameter("Diameter");
-                double retStart = s.Z - diameter.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(17.954236);
-                double retEnd = j.Z - diameter.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(17.954236);
+                double retStart = start.Z - diameter.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(17.954236);
+                double retEnd = end.Z - diameter.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(17.954236);
 			
                 if (!compareDouble(correctPipeValues[index]["Upstream Level"], retEnd, true, 0.005, false))
                 {
@@ -1922,11 +1923,11 @@ namespace REX.Extension1.Main.Revit.RegressionTest
                 }
 			
                 result += checkCulvertValues(pipeElem, index);
-                XYZ s = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(pipeElem);
-                XYZ j = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(pipeElem);
+                XYZ start = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(pipeElem);
+                XYZ end = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(pipeElem);
                 Parameter height = pipeElem.get_Parameter("Height");
-                double retStart = s.Z - height.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(17.954236);
-                double retEnd = j.Z - height.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(17.954236);
+                double retStart = start.Z - height.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(17.954236);
+                double retEnd = end.Z - height.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(17.954236);
 			
                 if (!compareDouble(correctCulvertValues[index]["Upstream Level"], retEnd, true, 0.005, false))
                 {
@@ -1972,11 +1973,11 @@ namespace REX.Extension1.Main.Revit.RegressionTest
                 }
 			
                 result += checkChannelValues(pipeElem, index);
-                XYZ s = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(pipeElem);
-                XYZ j = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(pipeElem);
+                XYZ start = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(pipeElem);
+                XYZ end = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(pipeElem);
                 Parameter height = pipeElem.get_Parameter("Height");
-                double retStart = s.Z - height.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(85);
-                double retEnd = j.Z - height.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(85);
+                double retStart = start.Z - height.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(85);
+                double retEnd = end.Z - height.AsDouble() / 2 + MetricConversion.ConvertMetresToFeet(85);
 			
                 if (!compareDouble(correctChannelValues[index]["Upstream Level"], retEnd, true, 0.005, false))
                 {
@@ -2022,11 +2023,11 @@ namespace REX.Extension1.Main.Revit.RegressionTest
                 }
 			
                 result += checkRoundPipeValues(pipeElem, index);
-                XYZ s = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(pipeElem);
-                XYZ j = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(pipeElem);
-                Parameter height = pipeElem.get_Parameter("Diameter");
-                double retStart = MetricConversion.ConvertFeetToMetres(s.Z) - MetricConversion.ConvertFeetToMetres(height.AsDouble()) / 2 + 85;
-                double retEnd = MetricConversion.ConvertFeetToMetres(j.Z) - MetricConversion.ConvertFeetToMetres(height.AsDouble()) / 2 + 85;
+                XYZ start = PELVEZAUtilities.PELVEZAUtilities.getPipeStart(pipeElem);
+                XYZ end = PELVEZAUtilities.PELVEZAUtilities.getPipeEnd(pipeElem);
+                Parameter diameter = pipeElem.get_Parameter("Diameter");
+                double retStart = MetricConversion.ConvertFeetToMetres(start.Z) - MetricConversion.ConvertFeetToMetres(diameter.AsDouble()) / 2 + 85;
+                double retEnd = MetricConversion.ConvertFeetToMetres(end.Z) - MetricConversion.ConvertFeetToMetres(diameter.AsDouble()) / 2 + 85;
 			
                 if (!compareDouble(correctPipeValues[index]["PELVEZACustom Upstream Level"], retEnd, false, 0.005, false))
                 {
